@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class InterestPoint : MonoBehaviour
+{
+    public uint ID;
+
+
+    void Start()
+    {
+    }
+
+}
