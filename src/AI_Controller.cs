@@ -419,7 +419,7 @@ public class AI_Controller : MonoBehaviour
         timesearch += Time.deltaTime;
 
         //Si une remanence est prés de l'IA
-        if (prefabRemanence != null)
+        if (target != null && target.CompareTag("Remanence"))
         {
             SetState(SFM_STATE.pursuit);
             return;     // => je fais rien d'autre, je sort de la méthode

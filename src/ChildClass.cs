@@ -547,7 +547,7 @@ public class ChildClass : MonoBehaviour
         }
         else if (goTarget.CompareTag("PickableAmulet"))
         {
-            if (goTarget.GetComponent<ItemClass>().ItemCategory == ItemClass.Category.Holdable && goAmulet == null)
+            if (goTarget.GetComponent<ItemClass>().ItemCategory == ItemClass.eItemCategory.Amulet && goAmulet == null)
             {
                 goAmulet = goTarget;
                 goAmulet.tag = "Picked";

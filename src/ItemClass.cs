@@ -89,7 +89,7 @@ public class ItemClass : MonoBehaviour
 
     void OnCollisionEnter(Collision coll)
     {
-        if (coll.gameObject == AI_Controller.controller && bIsDangerous)
+        if (AI_Controller.controller && coll.gameObject == AI_Controller.controller.gameObject && bIsDangerous)
         {
             AI_Controller.controller.Blind();
         }

@@ -31,6 +31,7 @@ public class MonsterClass : MonoBehaviour {
             Destroy(GetComponent<UnityEngine.AI.NavMeshAgent>());
             rb.useGravity = true;
             rb.isKinematic = false;
+            controller.enabled = true;
         }
     }
 	

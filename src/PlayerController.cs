@@ -107,6 +107,24 @@ public class PlayerController : MonoBehaviour
             }
             bRunning = false;
         }
+        if (Input.GetButton(Joystick + "Sneak"))
+        {
+            if (bSneaking == false)
+            {
+                PlayerSndMngr.StartCrouching();
+            }
+            bSneaking = true;
+        }
+        else
+        {
+            if (bSneaking)
+            {
+                PlayerSndMngr.StopCrouching();
+            }
+            bSneaking = false;
+        }
+        bAiming = Input.GetButton(Joystick + "Aim");
+        bUsing = Input.GetButton(Joystick + "Use");
         if (Input.GetButtonDown(Joystick + "Action"))
         {
             bActivate = true;

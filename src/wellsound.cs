@@ -25,7 +25,7 @@ public class wellsound : MonoBehaviour
 
     private void OnTriggerExit(Collider coll)
     {
-        if (coll.GetComponent<PlayerController>() && !bPlayed)
+        if (coll.GetComponent<PlayerController>() && bPlayed)
         {
             PS.Stop();
         }
