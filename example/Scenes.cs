@@ -59,7 +59,12 @@ public static class Scenes
 
     static AudioClip Clip(string name) => new AudioClip { name = name };
     static Sprite Art(string name) => new Sprite { name = name };
-    static Material Mat(string name) => new Material(Shader.Find("Standard")) { name = name };
+    static Material Mat(string name, Color color = default)
+    {
+        var material = new Material(Shader.Find("Standard")) { name = name };
+        material.SetColor("_Color", color);
+        return material;
+    }
 
     static BoxCollider Box(GameObject go, float sx, float sy, float sz, bool trigger = false)
     {
@@ -236,10 +241,9 @@ public static class Scenes
     static GameObject AmuletPrefab()
     {
         var amulet = Engine.Prefab(Make("Amulet", null, 0, 0, 0, 0, "PickableAmulet", Usable));
-        Box(amulet, 0.2f, 0.2f, 0.2f);
+        Box(amulet, 0.3f, 0.3f, 0.3f);
         amulet.AddComponent<Rigidbody>();
-        amulet.AddComponent<MeshRenderer>().sharedMaterial = Mat("Amulet");
-        amulet.GetComponent<MeshRenderer>().sharedMaterial.SetColor("_Color", new Color(1, 0.8f, 0.2f));
+        amulet.AddComponent<MeshRenderer>().sharedMaterial = Mat("Amulet", new Color(1, 0.8f, 0.2f));
         Add<ItemClass>(amulet, "ItemCategory", ItemClass.eItemCategory.Amulet);
         return amulet;
     }
@@ -351,9 +355,9 @@ public static class Scenes
         Box(Make("Curtain", null, 0, 1, -6, 0, "Untagged", InBetweenGirl), 6, 2, 0.1f);
 
         var lantern = Make("Lantern", null, 1, 1.1f, 0, 0, "Pickable", Usable);
-        Box(lantern, 0.2f, 0.2f, 0.2f);
+        Box(lantern, 0.3f, 0.3f, 0.3f);
         lantern.AddComponent<Rigidbody>();
-        lantern.AddComponent<MeshRenderer>().sharedMaterial = Mat("LanternOn");
+        lantern.AddComponent<MeshRenderer>().sharedMaterial = Mat("LanternOn", new Color(1, 0.9f, 0.6f));
         Make("LanternLight", lantern.transform, 1, 1.2f, 0).AddComponent<Light>();
         Add<ItemClass>(lantern, "ItemCategory", ItemClass.eItemCategory.Lantern, "NoiseArea", NoisePrefab(), "fNoisePower", 6f);
 
@@ -380,7 +384,7 @@ public static class Scenes
         Add<AmuletSpawner_Script>(Make("AmuletSpawner"), "AmuletPrefab", AmuletPrefab(),
             "FirstFloorPositions", Points("FirstFloor", new Vector3(-1, 1.1f, 5), new Vector3(1, 1.1f, 5), new Vector3(0, 1.1f, 9)), "FrstFlrAmuletCount", 2,
             "SecondFloorAmuletPositions", Points("SecondFloor", new Vector3(5, 1.1f, 2), new Vector3(5, 1.1f, -2)), "ScndFlrAmuletCount", 1,
-            "ThirdFloorAmuletPositions", Points("ThirdFloor", new Vector3(-2, 1.1f, -2), new Vector3(2, 1.1f, -2), new Vector3(-2, 1.1f, 2)), "ThrdFlrAmuletCount", 2);
+            "ThirdFloorAmuletPositions", Points("ThirdFloor", new Vector3(-2, 1.1f, -2), new Vector3(2, 1.1f, -2), new Vector3(-2, 1.1f, 2.5f)), "ThrdFlrAmuletCount", 2);
 
         // the monster's ways: a wall jump, a portal, the void and two ambushes
         Add<OffMeshLink>(Make("WallJump", null, -2, 0, -7, 0, "WallJump"), "startTransform", Make("WallJumpStart", null, -2, 0, -8).transform,
@@ -393,7 +397,7 @@ public static class Scenes
         var ambush = Make("AmbushZone", null, 0, 1, -4.5f);
         Box(ambush, 6, 2, 1, true);
         Add<Trigger_Zone>(ambush, "spawn", Make("AmbushSpawn", null, 5, 0, -14).transform, "direction", Make("AmbushWay", null, -5, 0, -14).transform, "_ToTheVoid", true);
-        Add<Trigger_Visual>(Shape("AmbushSight", 30, 1, 0).gameObject, "spawn", Make("SightSpawn", null, -5, 0, -14).transform,
+        Add<Trigger_Visual>(Shape("AmbushSight", -30, 1, 0).gameObject, "spawn", Make("SightSpawn", null, -5, 0, -14).transform,
             "direction", Make("SightWay", null, 5, 0, -14).transform);
 
         // events, sounds, lights and helpers

@@ -1,5 +1,6 @@
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.AI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -19,4 +20,38 @@ public abstract class GameTest
 
     /// <summary>Past the splash, Play then the named start button.</summary>
     protected static void StartFromMenu(string button = "StartGame") => Run("wait 4.1\nclick Play\nclick " + button + "\nwait 0.1");
+}
+
+/// <summary>Tests in the house (scene 1), started from the menu; Pepito stands at the start facing north.</summary>
+public abstract class HouseTest : GameTest
+{
+    protected HouseTest() => StartFromMenu();
+
+    protected static ChildClass Child => ChildClass.ChildInstance;
+    protected static PlayerController Controls => Child.controller;
+    protected static AI_Controller Monster => AI_Controller.controller;
+
+    /// <summary>Turns Pepito by quarter turns (1 = right) with the camera axis.</summary>
+    protected static void Turn(int quarters) => Run("hold keyCameraH " + System.Math.Sign(quarters) + "\nwait " + 0.75f * System.Math.Abs(quarters) + "\nrelease keyCameraH");
+
+    protected static void Walk(float seconds) => Run("hold keyVertical 1\nwait " + seconds + "\nrelease keyVertical\nwait 0.05");
+
+    /// <summary>Lets time pass until the condition holds, at most the given seconds.</summary>
+    protected static bool Until(System.Func<bool> condition, float seconds)
+    {
+        for (int frame = 0; frame < seconds * 60; frame++)
+        {
+            if (condition()) return true;
+            Engine.Frame();
+        }
+        return condition();
+    }
+
+    protected static NavMeshAgent Agent => Monster.agent;
+
+    protected static void Place(Component who, float x, float z, float yaw = 0)
+    {
+        who.transform.position = new Vector3(x, 0, z);
+        who.transform.rotation = Quaternion.Euler(0, yaw, 0);
+    }
 }

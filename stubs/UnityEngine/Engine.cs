@@ -40,7 +40,7 @@ namespace UnityEngine
             foreach (var go in objects.ToList()) DestroyNow(go);
             objects.Clear(); invokes.Clear(); destroys.Clear(); Physics.pairs.Clear();
             SceneManager.Clear();
-            Time.Reset(); Input.Reset();
+            Time.Reset(); Input.Reset(); Random.InitState(0);
             Cursor.visible = true; Screen.fullScreen = true; AudioListener.volume = 1;
             sceneToLoad = -1;
         }
