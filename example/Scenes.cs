@@ -459,7 +459,7 @@ public static class Scenes
         var bibiche = UnityEngine.Object.Instantiate(MonsterPrefab(), new Vector3(12, 0, 6), Quaternion.Euler(0, -90, 0));
         bibiche.name = "Bibiche";
         bibiche.GetComponent<AI_Controller>().enabled = false;
-        var amulet = UnityEngine.Object.Instantiate(AmuletPrefab(), new Vector3(5.4f, 1.1f, 4.6f), Quaternion.identity);
+        var amulet = UnityEngine.Object.Instantiate(AmuletPrefab(), new Vector3(5.45f, 1.1f, 4.1f), Quaternion.identity);
         amulet.name = "amulette2";
         Cupboard("TutoCupboard", 5.5f, 3, 4.8f, 3, 90, new Vector3(4.4f, 0, 3), new Vector3(5.4f, 0, 3));
         var tuto = Make("TutoManager", null, 5.4f, 1, 8);

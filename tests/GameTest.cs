@@ -18,6 +18,17 @@ public abstract class GameTest
     protected static object Field(object target, string name) =>
         target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
 
+    /// <summary>Lets time pass until the condition holds, at most the given seconds.</summary>
+    protected static bool Until(System.Func<bool> condition, float seconds)
+    {
+        for (int frame = 0; frame < seconds * 60; frame++)
+        {
+            if (condition()) return true;
+            Engine.Frame();
+        }
+        return condition();
+    }
+
     /// <summary>Past the splash, Play then the named start button.</summary>
     protected static void StartFromMenu(string button = "StartGame") => Run("wait 4.1\nclick Play\nclick " + button + "\nwait 0.1");
 }
@@ -35,17 +46,6 @@ public abstract class HouseTest : GameTest
     protected static void Turn(int quarters) => Run("hold keyCameraH " + System.Math.Sign(quarters) + "\nwait " + 0.75f * System.Math.Abs(quarters) + "\nrelease keyCameraH");
 
     protected static void Walk(float seconds) => Run("hold keyVertical 1\nwait " + seconds + "\nrelease keyVertical\nwait 0.05");
-
-    /// <summary>Lets time pass until the condition holds, at most the given seconds.</summary>
-    protected static bool Until(System.Func<bool> condition, float seconds)
-    {
-        for (int frame = 0; frame < seconds * 60; frame++)
-        {
-            if (condition()) return true;
-            Engine.Frame();
-        }
-        return condition();
-    }
 
     protected static NavMeshAgent Agent => Monster.agent;
 
