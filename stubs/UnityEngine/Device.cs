@@ -47,7 +47,7 @@ namespace UnityEngine
     {
         AudioClip clip_;
         public bool loop;
-        public float spatialBlend, volume = 1;
+        public float spatialBlend;
         public bool isPlaying { get; private set; }
 
         /// <summary>Changing the clip of a playing source stops it, as in Unity.</summary>

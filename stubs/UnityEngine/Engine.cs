@@ -261,7 +261,7 @@ namespace UnityEngine
         internal static void Reset() { time = deltaTime = realtimeSinceStartup = 0; timeScale = 1; }
     }
 
-    public enum KeyCode { None, Return, KeypadEnter, Space, W, UpArrow, DownArrow, Escape }
+    public enum KeyCode { None, Return, KeypadEnter, Space, W, UpArrow, DownArrow }
 
     public static class Input
     {

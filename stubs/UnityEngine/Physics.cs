@@ -68,7 +68,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
         public float distance;
         public Transform transform => collider.transform;
     }
@@ -159,7 +158,7 @@ namespace UnityEngine
                 Bounds b = c.bounds;
                 if (Holds(b, origin)) continue;
                 float t = Enter(b, origin, d);
-                if (t >= 0 && t <= best) { best = t; hitInfo = new RaycastHit { collider = c, distance = t, point = origin + d * t }; }
+                if (t >= 0 && t <= best) { best = t; hitInfo = new RaycastHit { collider = c, distance = t }; }
             }
             return hitInfo.collider != null;
         }
