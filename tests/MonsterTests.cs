@@ -43,6 +43,7 @@ public class MonsterTests : HouseTest
         Assert.Equal("pursuit", State);
         Assert.Equal(Child.transform.position, Agent.destination);
         Assert.Equal(1.2f, Agent.speed);
+        Assert.True(Quaternion.Angle(Quaternion.identity, Monster.GetComponent<MonsterClass>().tHead.localRotation) > 1);
         Assert.True(Printed("sound: Pursuit (Bibiche(Clone))") || Monster.GetComponent<AudioSource>().clip.name == "Pursuit");
         Place(Child, -2.5f, -5.5f);
         Run("wait 0.1");
