@@ -115,9 +115,9 @@ public static class Scenes
         return light;
     }
 
-    static DoorScript MenuDoor(string name, float x)
+    static DoorScript Door(string name, float x, float z)
     {
-        var door = Make(name, null, x, 1, -4);
+        var door = Make(name, null, x, 1, z);
         return Add<DoorScript>(door, "animator", door.AddComponent<Animator>());
     }
 
@@ -162,7 +162,7 @@ public static class Scenes
             "tCameraPosDefault", Make("ViewDefault", null, 0, 1, -10).transform, "tCameraPosPlay", Make("ViewPlay", null, -4, 1, -6, -30).transform,
             "tCameraPosOptions", Make("ViewOptions", null, 0, 1, -6).transform, "tCameraPosMulti", Make("ViewCredits", null, 4, 1, -6, 30).transform,
             "lightPlay", Lamp("LightPlay", -4, 3, -4), "lightOptions", Lamp("LightOptions", 0, 3, -4), "lightMulti", Lamp("LightCredits", 4, 3, -4),
-            "doorPlay", MenuDoor("DoorPlay", -4), "doorOptions", MenuDoor("DoorOptions", 0), "doorMulti", MenuDoor("DoorCredits", 4));
+            "doorPlay", Door("DoorPlay", -4, -4), "doorOptions", Door("DoorOptions", 0, -4), "doorMulti", Door("DoorCredits", 4, -4));
     }
 
     // ---- prefabs ----
@@ -439,12 +439,6 @@ public static class Scenes
     static TextAsset Dialog(int index) =>
         new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Dialogs", "DialogTuto" + index + ".txt")));
 
-    static DoorScript TutoDoor(string name, float x, float z)
-    {
-        var door = Make(name, null, x, 1, z);
-        return Add<DoorScript>(door, "animator", door.AddComponent<Animator>());
-    }
-
     static void Tutorial()
     {
         Hud();
@@ -471,7 +465,7 @@ public static class Scenes
             trigger.AddComponent<TriggerZone_2>();
         }
         Add<TutoManager_Script>(tuto, "CC_Pepito", pepito, "AIC_Bibiche", bibiche.GetComponent<AI_Controller>(),
-            "DS_Door1", TutoDoor("TutoDoor1", 0, 1), "DS_Door2", TutoDoor("TutoDoor2", 2, 2.5f), "DS_Door3", TutoDoor("TutoDoor3", 5.4f, 7),
+            "DS_Door1", Door("TutoDoor1", 0, 1), "DS_Door2", Door("TutoDoor2", 2, 2.5f), "DS_Door3", Door("TutoDoor3", 5.4f, 7),
             "DialogTuto", new[] { Dialog(0), Dialog(1), Dialog(2), Dialog(3), Dialog(4), Dialog(5) },
             "T_Kimono1", Make("Kimono1", null, 7, 1, 4).transform, "T_Kimono2", Make("Kimono2", null, 7, 1, 5).transform,
             "T_NewPoseKimono1", Make("KimonoPose1", null, 6.5f, 1, 3).transform, "T_NewPoseKimono2", Make("KimonoPose2", null, 6.5f, 1, 4).transform,
