@@ -166,17 +166,17 @@ namespace UnityEngine
         /// <summary>After the bodies move: OnTriggerEnter/Exit and OnCollisionEnter for pairs that start or stop overlapping.</summary>
         internal static void Contacts()
         {
-            var colliders = All();
+            var colliders = All().Select(c => (collider: c, body: c.body, bounds: c.bounds)).ToList();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
-                    Collider a = colliders[i], b = colliders[j];
-                    Rigidbody ra = a.body, rb = b.body;
+                    var (a, ra, ba) = colliders[i];
+                    var (b, rb, bb) = colliders[j];
                     if ((ra == null && rb == null) || ra == rb) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (!trigger && (ra == null || ra.isKinematic) && (rb == null || rb.isKinematic)) continue;
-                    if (Overlap(a.bounds, b.bounds)) now.Add(a.id < b.id ? (a, b) : (b, a));
+                    if (Overlap(ba, bb)) now.Add(a.id < b.id ? (a, b) : (b, a));
                 }
             foreach (var (a, b) in now.Where(p => !pairs.Contains(p)).ToList())
             {
