@@ -77,6 +77,7 @@ public static class Scenes
     static GameObject Floor(string name, string tag, string material, float x, float z, float sx, float sz)
     {
         var floor = Make(name, null, x, -0.1f, z, 0, tag, Ground);
+        floor.isStatic = true;
         Box(floor, sx, 0.2f, sz).material = new PhysicMaterial { name = material };
         return floor;
     }
@@ -242,7 +243,7 @@ public static class Scenes
     {
         var amulet = Engine.Prefab(Make("Amulet", null, 0, 0, 0, 0, "PickableAmulet", Usable));
         Box(amulet, 0.3f, 0.3f, 0.3f);
-        amulet.AddComponent<Rigidbody>();
+        Add<Rigidbody>(amulet, "isKinematic", true);
         amulet.AddComponent<MeshRenderer>().sharedMaterial = Mat("Amulet", new Color(1, 0.8f, 0.2f));
         Add<ItemClass>(amulet, "ItemCategory", ItemClass.eItemCategory.Amulet);
         return amulet;
@@ -347,7 +348,7 @@ public static class Scenes
         Add<GameManager>(Make("GameManager"), "ChildStartingPos", Make("ChildStart").transform,
             "MonsterStartingPos", Make("MonsterStart", null, 0, 0, -12, 180).transform);
         var menu = Hud();
-        Floor("Corridor", "Corridor", "physMat_Wood", 0, 0, 6, 6);
+        Floor("Corridor", "Corridor", "physMat_Wood", -3, 0, 12, 6);
         Floor("Tatami", "Tatami", "physMat_Tatami", 0, 6.5f, 6, 7);
         Floor("Sand", "Sand", "physMat_Sand", 0, -9, 6, 12);
         Floor("EastHall", "Untagged", "physMat_Wood", 6, 0, 6, 6);
@@ -356,7 +357,7 @@ public static class Scenes
 
         var lantern = Make("Lantern", null, 1, 1.1f, 0, 0, "Pickable", Usable);
         Box(lantern, 0.3f, 0.3f, 0.3f);
-        lantern.AddComponent<Rigidbody>();
+        Add<Rigidbody>(lantern, "isKinematic", true);
         lantern.AddComponent<MeshRenderer>().sharedMaterial = Mat("LanternOn", new Color(1, 0.9f, 0.6f));
         Make("LanternLight", lantern.transform, 1, 1.2f, 0).AddComponent<Light>();
         Add<ItemClass>(lantern, "ItemCategory", ItemClass.eItemCategory.Lantern, "NoiseArea", NoisePrefab(), "fNoisePower", 6f);
@@ -393,12 +394,13 @@ public static class Scenes
         var portal = Make("Portal", portalLink.transform, 2, 0, -10);
         Add<PortalScript>(portal, "emitter", Make("PortalFX", portal.transform, 2, 1, -10).AddComponent<ParticleSystem>());
         Add<OffMeshLink>(portalLink, "startTransform", Make("PortalStart", null, 2, 0, -8).transform, "endTransform", Make("PortalEnd", null, 2, 0, -13).transform);
-        var theVoid = Make("TheVoid", null, 0, 0, -40, 0, "TheVoid");
+        var theVoid = Make("TheVoid", null, 0, 0, -30, 0, "TheVoid");
+        Floor("TheVoidFloor", "Untagged", "physMat_Sand", 0, -25, 6, 20);
         var ambush = Make("AmbushZone", null, 0, 1, -4.5f);
         Box(ambush, 6, 2, 1, true);
-        Add<Trigger_Zone>(ambush, "spawn", Make("AmbushSpawn", null, 5, 0, -14).transform, "direction", Make("AmbushWay", null, -5, 0, -14).transform, "_ToTheVoid", true);
-        Add<Trigger_Visual>(Shape("AmbushSight", -30, 1, 0).gameObject, "spawn", Make("SightSpawn", null, -5, 0, -14).transform,
-            "direction", Make("SightWay", null, 5, 0, -14).transform);
+        Add<Trigger_Zone>(ambush, "spawn", Make("AmbushSpawn", null, 2.5f, 0, -14).transform, "direction", Make("AmbushWay", null, -2.5f, 0, -14).transform, "_ToTheVoid", true);
+        Add<Trigger_Visual>(Shape("AmbushSight", -30, 1, 0).gameObject, "spawn", Make("SightSpawn", null, -2.5f, 0, -14).transform,
+            "direction", Make("SightWay", null, 2.5f, 0, -14).transform);
 
         // events, sounds, lights and helpers
         AudioClip whisperSound = Clip("Whisper"), windSound = Clip("Wind");

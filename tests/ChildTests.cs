@@ -67,6 +67,7 @@ public class ChildTests : HouseTest
     public void Player_sounds_loop_steps_play_the_run_then_heartbeat_and_breath_and_crouch_sounds()
     {
         var sources = Find("PlayerSoundManager").GetComponents<AudioSource>();
+        Place(Child, -8.5f, 0, 90);
         Run("hold keyVertical 1\nwait 0.2");
         Assert.True(sources[0].isPlaying && sources[0].clip.name == "FootSteps" && sources[0].loop);
         Run("hold keyRun 1\nwait 0.2");
@@ -129,7 +130,7 @@ public class ChildTests : HouseTest
         Run("press keyAction\nwait 0.1");
         Assert.Equal(Find("Slot0").transform.position, amulet.transform.position);
         Assert.Equal(1, ChildClass.iAmuletCount);
-        Assert.True(Printed("sound: Gong (Global0)"));
+        Assert.True(Printed("sound: Gong (Global0) volume 0.50"));
         Assert.Null(Child.goAmulet);
         foreach (var next in Engine.FindAll("Amulet(Clone)").Skip(1))
         {
@@ -192,7 +193,7 @@ public class ChildTests : HouseTest
         Assert.True(Get<DoorScript_2>("RoomDoor").Closed);
     }
 
-    static void TakeLantern()
+    internal static void TakeLantern()
     {
         Turn(1);
         Run("press keyAction\nwait 0.1");
@@ -217,16 +218,6 @@ public class ChildTests : HouseTest
         Place(Child, 0, 4);
         Run("wait 0.1\npress keyAction\nhold keyAim 1\nhold keyUse 1\nwait 1\nrelease keyUse\nrelease keyAim");
         Assert.Equal(3, Get<SphereCollider>("NoiseArea(Clone)").radius);
-    }
-
-    [Fact]
-    public void Being_caught_drops_what_is_held()
-    {
-        TakeLantern();
-        Child.Drop();
-        Assert.Null(Find("Lantern").transform.parent);
-        Assert.False(Find("Lantern").GetComponent<Rigidbody>().isKinematic);
-        Assert.False(Child.GetComponent<Animator>().GetBool("bHoldLantern"));
     }
 
     [Fact]

@@ -14,9 +14,11 @@ public class MonsterTests : HouseTest
     [Fact]
     public void It_wanders_to_reachable_points_waits_three_seconds_and_plays_its_wander_sound()
     {
+        Place(Child, -2, 9);
         Run("wait 0.1");
         Assert.Equal("wander", State);
         Assert.InRange(Vector3.Distance(Marker.transform.position, new Vector3(0, 0, -12)), 0, 10);
+        Assert.Equal(0, Marker.transform.position.y);
         Assert.True(Until(() => Agent.isStopped, 20));
         Assert.Null(Marker);
         Run("wait 2.9");
@@ -28,6 +30,7 @@ public class MonsterTests : HouseTest
         Object.Destroy(Marker);
         Run("wait 0.1");
         Assert.InRange(Vector3.Distance(Marker.transform.position, Child.transform.position), 0, 8);
+        Assert.Equal(0, Marker.transform.position.y);
     }
 
     [Fact]
@@ -103,6 +106,7 @@ public class MonsterTests : HouseTest
     [Fact]
     public void Touching_the_child_catches_it_into_its_hand_and_ends_in_game_over_back_at_the_menu()
     {
+        ChildTests.TakeLantern();
         Place(Child, 4, 0, 90);
         Place(Monster, 4.4f, 0, 0);
         Run("wait 0.1");
@@ -116,7 +120,10 @@ public class MonsterTests : HouseTest
         Assert.True(Child.MainCamera.fieldOfView < 60);
         Assert.True(Get<Image>("BlackScreen").color.a > 0);
         Assert.Single(Host.Log.FindAll(l => l == "sound: Scream (Global1)"));
-        Run("wait 3.5");
+        Run("wait 1");
+        Assert.Null(Find("Lantern").transform.parent);
+        Assert.Equal(0.15f, Find("Lantern").transform.position.y, 3);
+        Run("wait 2.5");
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
         Assert.Equal(1, Time.timeScale);
     }
@@ -135,6 +142,7 @@ public class MonsterTests : HouseTest
         Assert.True(Monster.transform.position.x > x);
         Run("wait 1.1");
         Assert.False(Monster.bIsBlind);
+        Assert.Equal(0.15f, Find("Lantern").transform.position.y, 3);
     }
 
     [Fact]
@@ -145,6 +153,7 @@ public class MonsterTests : HouseTest
         Place(Monster, 0, -5, 180);
         Run("hold keyAim 1\nhold keyUse 1\nwait 0.6\nrelease keyUse\nrelease keyAim");
         Vector3 noise = Find("NoiseArea(Clone)").transform.position;
+        noise.y = 0;
         Assert.Equal(noise, Marker.transform.position);
         Assert.Equal(noise, Agent.destination);
     }
@@ -152,8 +161,13 @@ public class MonsterTests : HouseTest
     [Fact]
     public void Now_and_then_it_counts_down_45_seconds_and_walks_to_where_the_child_is()
     {
-        Place(Child, 0, 9.5f);
-        Assert.True(Until(() => Host.Log.Exists(l => l.StartsWith("Aki est à la position")), 50));
+        Place(Child, -2, 9);
+        Agent.enabled = false;
+        Assert.True(Until(() => (bool)Field(Monster, "goFindPlayer"), 1));
+        Run("wait 44.9");
+        Assert.False(Host.Log.Exists(l => l.StartsWith("Aki est à la position")));
+        Run("wait 0.1");
+        Assert.True(Host.Log.Exists(l => l.StartsWith("Aki est à la position")));
         Assert.Equal(Child.transform.position, (Vector3)Field(Monster, "v3_PosAkiTemp"));
         Run("wait 0.1");
         Assert.Equal(Child.transform.position, Agent.destination);

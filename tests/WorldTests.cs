@@ -122,12 +122,11 @@ public class WorldTests : HouseTest
         Assert.True(Printed("sound: Woosh (GapGirl(Clone))"));
         Assert.True((float)Field(enemy, "Diff") > 0.1f);
         Run("wait 1.1");
-        Assert.True(Printed("sound: End (Global0)"));
+        Assert.True(Printed("sound: End (Global0) volume 0.50"));
         Assert.True(Get<ParticleSystem>("GapGirlFX").isPlaying);
         Assert.True(Printed("sound: Agony (Spatial0)"));
         Run("wait 1");
-        Assert.True((bool)Field(enemy, "FadeSound"));
-        Assert.True((float)Field(enemy, "Diff2") > 0);
+        Assert.True(Printed("sound: Woosh (GapGirl(Clone)) volume 0.90"));
         Run("wait 1");
         Assert.True(Win_Script.Instance.Event);
     }
@@ -272,6 +271,7 @@ public class WorldTests : HouseTest
     public void The_wheel_spins_with_the_arrows_and_feeds_its_motion_to_a_material()
     {
         var wheel = Get<Rigidbody>("Wheel");
+        Monster.enabled = false;
         Run("hold UpArrow 1\nwait 1");
         Assert.Equal(-10, wheel.angularVelocity.x, 1);
         Assert.Equal(0.1f, Get<Renderer>("WheelMotion").material.GetFloat(Shader.PropertyToID("_MotionAmount")), 2);

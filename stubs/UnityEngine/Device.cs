@@ -1,5 +1,6 @@
 // Plain stand-in for Unity's audio and rendering: a device that holds its values. An AudioSource prints
-// a line when a sound starts; the frustum test of Renderer.isVisible and GeometryUtility is real.
+// a line when a sound starts, with its volume where that is not 1; the frustum test of Renderer.isVisible
+// and GeometryUtility is real.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -69,7 +70,8 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
-            if (clip != null) Debug.Log("sound: " + clip.name + " (" + name + ")");
+            float volume = Mathf.Clamp01(volumeScale);
+            if (clip != null) Debug.Log("sound: " + clip.name + " (" + name + ")" + (volume == 1 ? "" : " volume " + volume.ToString("F2", System.Globalization.CultureInfo.InvariantCulture)));
         }
     }
 

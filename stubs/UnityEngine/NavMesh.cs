@@ -1,5 +1,6 @@
-// Plain stand-in for Unity's navigation: the whole world is walkable, an agent walks in a straight
-// line to its destination, and an activated off-mesh link on its way holds it until it crosses.
+// Plain stand-in for Unity's navigation: the walkable surface is the top face of each collider of a
+// static object, an agent walks in a straight line to the walkable point nearest its destination,
+// and an activated off-mesh link on its way holds it until it crosses.
 using System.Linq;
 
 namespace UnityEngine.AI
@@ -15,7 +16,18 @@ namespace UnityEngine.AI
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
             hit = new NavMeshHit { position = sourcePosition };
-            return true;
+            float best = maxDistance;
+            bool found = false;
+            foreach (var c in Engine.Components<Collider>().Where(c => c.enabled && c.gameObject.isStatic))
+            {
+                Bounds b = c.bounds;
+                var top = new Vector3(Mathf.Clamp(sourcePosition.x, b.min.x, b.max.x), b.max.y, Mathf.Clamp(sourcePosition.z, b.min.z, b.max.z));
+                if (Vector3.Distance(top, sourcePosition) > best) continue;
+                best = Vector3.Distance(top, sourcePosition);
+                hit.position = top;
+                found = true;
+            }
+            return found;
         }
     }
 
@@ -45,7 +57,8 @@ namespace UnityEngine.AI
 
         public bool SetDestination(Vector3 target)
         {
-            destination_ = target;
+            NavMesh.SamplePosition(target, out NavMeshHit hit, float.MaxValue, NavMesh.AllAreas);
+            destination_ = hit.position;
             hasPath = true;
             return true;
         }

@@ -48,6 +48,8 @@ namespace UnityEngine
         internal bool activeSelf_ = true, dontDestroy, prefab;
         public string tag = "Untagged";
         public int layer;
+        /// <summary>Static geometry: the NavMesh is baked from the tops of its colliders.</summary>
+        public bool isStatic;
 
         public GameObject(string name)
         {

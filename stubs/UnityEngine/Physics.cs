@@ -1,5 +1,5 @@
 // Plain stand-in for Unity's physics: axis-aligned box colliders, raycasts, triggers, collisions
-// and rigidbodies that move only by MovePosition or fly after AddForce.
+// and rigidbodies that move by MovePosition, fly after AddForce and, let go, fall until they rest.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -100,15 +100,22 @@ namespace UnityEngine
             if (isKinematic) return;
             if (angularVelocity.magnitude > 0)
                 transform.rotation = Quaternion.Euler(angularVelocity * Time.deltaTime * Mathf.Rad2Deg) * transform.rotation;
-            if (!flying) return;
-            if (useGravity) velocity += new Vector3(0, -9.81f, 0) * Time.deltaTime;
-            transform.position += velocity * Time.deltaTime;
-            var own = GetComponentsInChildren<Collider>();
-            if (Physics.Solids().Any(c => !own.Contains(c) && own.Any(o => o.enabled && Physics.Overlap(o.bounds, c.bounds))))
+            var own = GetComponentsInChildren<Collider>().Where(c => c.enabled && !c.isTrigger).ToList();
+            if (!flying && (!useGravity || own.Count == 0)) return;
+            var others = Physics.Solids().Where(c => !own.Contains(c)).Select(c => c.bounds).ToList();
+            if (flying)
             {
-                flying = false;
-                velocity = Vector3.zero;
+                transform.position += new Vector3(velocity.x, 0, velocity.z) * Time.deltaTime;
+                if (others.Any(b => own.Any(o => Physics.Overlap(o.bounds, b)))) flying = false;
             }
+            if (useGravity) velocity += new Vector3(0, -9.81f, 0) * Time.deltaTime;
+            float bottom = own.Count == 0 ? transform.position.y : own.Min(o => o.bounds.min.y);
+            float ground = others.Where(b => b.max.y <= bottom + 0.1f && own.Any(o => Physics.OverlapAcross(o.bounds, b))).Select(b => b.max.y).DefaultIfEmpty(float.MinValue).Max();
+            float fall = Mathf.Max(velocity.y * Time.deltaTime, Mathf.Min(0, ground - bottom));
+            transform.position += new Vector3(0, fall, 0);
+            if (bottom + fall > ground) return;
+            flying = false;
+            velocity = Vector3.zero;
         }
     }
 
@@ -119,8 +126,8 @@ namespace UnityEngine
         internal static List<Collider> All() => Engine.Components<Collider>().Where(c => c.enabled).ToList();
         internal static IEnumerable<Collider> Solids() => All().Where(c => !c.isTrigger);
 
-        internal static bool Overlap(Bounds a, Bounds b) =>
-            a.min.x < b.max.x && b.min.x < a.max.x && a.min.y < b.max.y && b.min.y < a.max.y && a.min.z < b.max.z && b.min.z < a.max.z;
+        internal static bool Overlap(Bounds a, Bounds b) => OverlapAcross(a, b) && a.min.y < b.max.y && b.min.y < a.max.y;
+        internal static bool OverlapAcross(Bounds a, Bounds b) => a.min.x < b.max.x && b.min.x < a.max.x && a.min.z < b.max.z && b.min.z < a.max.z;
 
         static bool Holds(Bounds b, Vector3 p) =>
             p.x >= b.min.x && p.x <= b.max.x && p.y >= b.min.y && p.y <= b.max.y && p.z >= b.min.z && p.z <= b.max.z;
@@ -163,7 +170,8 @@ namespace UnityEngine
             return hitInfo.collider != null;
         }
 
-        /// <summary>After the bodies move: OnTriggerEnter/Exit and OnCollisionEnter for pairs that start or stop overlapping.</summary>
+        /// <summary>After the bodies move: OnTriggerEnter/Exit and OnCollisionEnter for pairs that start or stop overlapping
+        /// (solid ones within Unity's default contact offset, 0.01, so that a body resting on a floor touches it).</summary>
         internal static void Contacts()
         {
             var colliders = All().Select(c => (collider: c, body: c.body, bounds: c.bounds)).ToList();
@@ -176,7 +184,7 @@ namespace UnityEngine
                     if ((ra == null && rb == null) || ra == rb) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (!trigger && (ra == null || ra.isKinematic) && (rb == null || rb.isKinematic)) continue;
-                    if (Overlap(ba, bb)) now.Add(a.id < b.id ? (a, b) : (b, a));
+                    if (trigger ? Overlap(ba, bb) : Overlap(new Bounds(ba.center, 2 * ba.extents + new Vector3(0.02f, 0.02f, 0.02f)), bb)) now.Add(a.id < b.id ? (a, b) : (b, a));
                 }
             foreach (var (a, b) in now.Where(p => !pairs.Contains(p)).ToList())
             {
