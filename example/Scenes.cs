@@ -396,7 +396,7 @@ public static class Scenes
         Add<OffMeshLink>(portalLink, "startTransform", Make("PortalStart", null, 2, 0, -8).transform, "endTransform", Make("PortalEnd", null, 2, 0, -13).transform);
         var theVoid = Make("TheVoid", null, 0, 0, -30, 0, "TheVoid");
         Floor("TheVoidFloor", "Untagged", "physMat_Sand", 0, -25, 6, 20);
-        var ambush = Make("AmbushZone", null, 0, 1, -4.5f);
+        var ambush = Make("AmbushZone", null, 0, 1, -2);
         Box(ambush, 6, 2, 1, true);
         Add<Trigger_Zone>(ambush, "spawn", Make("AmbushSpawn", null, 2.5f, 0, -14).transform, "direction", Make("AmbushWay", null, -2.5f, 0, -14).transform, "_ToTheVoid", true);
         Add<Trigger_Visual>(Shape("AmbushSight", -30, 1, 0).gameObject, "spawn", Make("SightSpawn", null, -2.5f, 0, -14).transform,

@@ -906,10 +906,23 @@ public class AI_Controller : MonoBehaviour
         // The restart goes through stopTime in Update, which also warps the agent to its current
         // position.
         stopTime = 0.5f;                        //animaion dure un maximum de 0.5 secondes
-        door.Activate(Door);                //ouvrir animator utilisant script animationManager
+        door.Open(Door);                //ouvrir animator utilisant script animationManager
     }
 
     #endregion ScriptAnimation
+
+    public void GoTo(Vector3 destination)       // l'IA se rend à la destination, comme vers un bruit
+    {
+        if (wanderingTarget == null)
+        {
+            wanderingTarget = Instantiate(prefabRemanence, destination, Quaternion.identity);
+        }
+        else
+        {
+            wanderingTarget.transform.position = destination;
+        }
+        SetState(SFM_STATE.wander);
+    }
 
     void ReturnToMenu()
     {

@@ -260,6 +260,7 @@ public class ChildClass : MonoBehaviour
                 RaycastHit hitsss;
                 if (this.Altar != null)
                 {
+                        goTarget = null;
                         if (goAmulet != null)
                         {
                             MenuManager.manager.ActionDisplay.gameObject.SetActive(true);
@@ -289,9 +290,9 @@ public class ChildClass : MonoBehaviour
                         MenuManager.manager.ActionDisplay.text = (!goTarget.GetComponent<Animator>().GetBool("IsOpen")) ? "Open" : "Close";
                     }
 
-                    else if (goTarget.transform.parent.parent.GetComponent<HidingSpot_Script>() != null)
+                    else if (goTarget.GetComponent<DoorScript>() != null)
                     {
-                        MenuManager.manager.ActionDisplay.text = "Hide";
+                        MenuManager.manager.ActionDisplay.text = (!goTarget.GetComponent<DoorScript>().animator.GetBool("bIsOpened")) ? "Open" : "Close";
                     }
 
                 }
@@ -335,6 +336,7 @@ public class ChildClass : MonoBehaviour
 
                     MainCamera.transform.localRotation = Quaternion.identity;
                     bIsFreeze = false;
+                    jauge = 0;
                     nbchoppe++;
                     fTimeFreeze = 0;
                     timer = 0;

@@ -174,7 +174,7 @@ public class MenuManager : MonoBehaviour
                         GameOver.gameObject.SetActive(true);
                         Time.timeScale = 0.5f;
                     }
-                    if(Input.GetButtonDown("keyEscape"))
+                    if(Input.GetButtonDown("keyEscape") && !PlayerController.child.bIsFreeze)
                     { 
                         Time.timeScale = 1;
                         Cursor.visible = true;

@@ -42,11 +42,11 @@ public class Trigger_Visual : MonoBehaviour
             // Choisit la direction de l'IA
             if (_ToTheVoid == true)
             {
-                bibiche.agent.SetDestination(theVoid.position);
+                bibiche.GoTo(theVoid.position);
             }
             else
             {
-                bibiche.agent.SetDestination(direction.position);
+                bibiche.GoTo(direction.position);
             }
 
             _activate = true;

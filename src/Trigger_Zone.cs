@@ -34,11 +34,11 @@ public class Trigger_Zone : MonoBehaviour
                 // Choisit la direction de l'IA
                 if (_ToTheVoid == true)
                 {
-                    bibiche.agent.SetDestination(theVoid.position);
+                    bibiche.GoTo(theVoid.position);
                 }
                 else
                 {
-                    bibiche.agent.SetDestination(direction.position);
+                    bibiche.GoTo(direction.position);
                 }
 
                 _activate = true;

@@ -145,6 +145,30 @@ public class ChildTests : HouseTest
     }
 
     [Fact]
+    public void Action_at_the_altar_places_the_held_amulet_and_picks_up_nothing_once_seen()
+    {
+        GameObject amulet = AmuletAhead();
+        Run("wait 0.1\npress keyAction");
+        GameObject other = Engine.FindAll("Amulet(Clone)").Last();
+        other.transform.position = new Vector3(-2, 1.1f, 1);
+        Place(Child, -2, 0);
+        Run("wait 0.1\npress keyAction\nwait 0.1");
+        Assert.Equal(Find("Slot0").transform.position, amulet.transform.position);
+        Assert.Null(Child.goAmulet);
+        Assert.Equal("PickableAmulet", other.tag);
+    }
+
+    [Fact]
+    public void The_prompt_on_a_DoorScript_door_reads_Open_then_Close()
+    {
+        Turn(1);
+        Turn(1);
+        Assert.Equal("Open", Get<Text>("ActionDisplay").text);
+        Run("press keyAction\nwait 0.1");
+        Assert.Equal("Close", Get<Text>("ActionDisplay").text);
+    }
+
+    [Fact]
     public void Action_on_a_cupboard_door_hides_the_child_inside_and_again_gets_it_out()
     {
         Place(Child, -2, 6.5f);
@@ -269,6 +293,29 @@ public class ChildTests : HouseTest
         Assert.True(Child.bIsFreeze);
         Run("wait 0.6");
         Assert.False(Child.bIsFreeze);
+    }
+
+    [Fact]
+    public void A_second_freeze_after_one_broken_with_Escape_lasts_its_full_time()
+    {
+        Run("joystick Pad");
+        Child.bIsFreeze = true;
+        Run("hold joy1Escape 1\nwait 0.3\nrelease joy1Escape");
+        Assert.False(Child.bIsFreeze);
+        Child.bIsFreeze = true;
+        Run("wait 1.9");
+        Assert.True(Child.bIsFreeze);
+    }
+
+    [Fact]
+    public void Keyboard_Escape_while_frozen_fills_the_gauge_and_stays_in_the_house_else_it_leaves()
+    {
+        Child.bIsFreeze = true;
+        Run("press keyEscape");
+        Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+        Assert.True(Child.jauge > 0);
+        Run("wait 1.1\npress keyEscape");
+        Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
     }
 
     [Fact]

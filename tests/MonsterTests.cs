@@ -185,6 +185,17 @@ public class MonsterTests : HouseTest
     }
 
     [Fact]
+    public void Passing_an_open_door_it_leaves_it_open()
+    {
+        Get<DoorScript_2>("RoomDoor").Open(Get<Animator>("RoomDoorL"));
+        Place(Monster, -0.5f, 1.5f);
+        WanderTo(-0.5f, 6);
+        Run("wait 2");
+        Assert.True(Monster.transform.position.z > 3.5f);
+        Assert.True(Get<Animator>("RoomDoorL").GetBool("IsOpen"));
+    }
+
+    [Fact]
     public void On_its_way_it_jumps_walls()
     {
         Place(Monster, -2, -9.5f);
@@ -211,16 +222,20 @@ public class MonsterTests : HouseTest
     }
 
     [Fact]
-    public void Ambushes_put_it_at_a_spawn_point_when_the_child_enters_a_zone_or_sees_a_thing()
+    public void Ambushes_put_it_at_a_spawn_point_and_send_it_one_way_or_into_the_void()
     {
-        Place(Child, 0, -4.5f);
+        Place(Child, 0, -2);
         Run("wait 0.05");
         Assert.True(Vector3.Distance(Find("AmbushSpawn").transform.position, Monster.transform.position) < 0.1f);
         Assert.True(Get<Trigger_Zone>("AmbushZone")._activate);
         Place(Child, 0, 0);
+        Run("wait 1");
+        Assert.Equal(Find("TheVoid").transform.position, Agent.destination);
         Turn(-1);
         Assert.True(Get<Trigger_Visual>("AmbushSight")._activate);
         Assert.True(Vector3.Distance(Find("SightSpawn").transform.position, Monster.transform.position) < 1);
+        Run("wait 1");
+        Assert.Equal(Find("SightWay").transform.position, Agent.destination);
     }
 }
 
