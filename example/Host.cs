@@ -87,7 +87,8 @@ public static class Host
         Flush();
     }
 
-    /// <summary>A click reaches an active element whose canvas takes the mouse (its GraphicRaycaster is on).</summary>
+    /// <summary>A click reaches an active element whose canvas takes the mouse (its GraphicRaycaster is on); a script's
+    /// error is printed and the run goes on, as Unity's event system does.</summary>
     static void Click(string name, string value)
     {
         GameObject target = Engine.FindAll(name).FirstOrDefault(TakesMouse);
@@ -96,8 +97,20 @@ public static class Host
             Print("nothing to click: " + name);
             return;
         }
-        if (target.GetComponent<Button>() != null) target.GetComponent<Button>().onClick.Invoke();
-        if (target.GetComponent<Slider>() != null) target.GetComponent<Slider>().value = Number(value);
+        if (target.GetComponent<Slider>() != null && value == null)
+        {
+            Print("click " + name + " needs a value");
+            return;
+        }
+        try
+        {
+            if (target.GetComponent<Button>() != null) target.GetComponent<Button>().onClick.Invoke();
+            if (target.GetComponent<Slider>() != null) target.GetComponent<Slider>().value = Number(value);
+        }
+        catch (Exception e)
+        {
+            Debug.Log(e.GetType().Name + ": " + e.Message + " (" + e.TargetSite.DeclaringType.Name + "." + e.TargetSite.Name + ")");
+        }
     }
 
     static bool TakesMouse(GameObject element)
@@ -115,9 +128,12 @@ public static class Host
         if (go.GetComponent<Text>() != null) s += " text \"" + go.GetComponent<Text>().text + "\"";
         if (go.GetComponent<Graphic>() != null) s += (go.GetComponent<Graphic>().enabled ? "" : " hidden") + " alpha " + go.GetComponent<Graphic>().color.a.ToString("F2", CultureInfo.InvariantCulture);
         if (go.GetComponent<Slider>() != null) s += " value " + go.GetComponent<Slider>().value;
+        if (go.GetComponent<Image>() != null && go.GetComponent<Image>().sprite != null) s += " sprite " + go.GetComponent<Image>().sprite.name;
         Animator animator = go.GetComponent<Animator>();
-        if (animator != null) s += " state " + animator.state + (animator.GetBool("bIsOpened") || animator.GetBool("IsOpen") || animator.GetBool("Open") ? " open" : "");
-        if (go.GetComponent<Light>() != null) s += go.GetComponent<Light>().enabled ? " light on" : " light off";
+        if (animator != null) s += " state " + (animator.state ?? "none") + (animator.GetBool("bIsOpened") || animator.GetBool("IsOpen") || animator.GetBool("Open") ? " open" : "");
+        if (go.GetComponent<Light>() != null) s += (go.GetComponent<Light>().enabled ? " light on" : " light off") + " intensity " + go.GetComponent<Light>().intensity.ToString("F2", CultureInfo.InvariantCulture);
+        if (go.GetComponent<Camera>() != null) s += " field of view " + go.GetComponent<Camera>().fieldOfView.ToString("F1", CultureInfo.InvariantCulture);
+        if (go.GetComponent<Renderer>() != null && go.GetComponent<Renderer>().material.GetColor("_EmissionColor") != Color.black) s += " highlighted";
         if (go.GetComponent<ParticleSystem>() != null) s += go.GetComponent<ParticleSystem>().isPlaying ? " playing" : " stopped";
         Print(s);
     }

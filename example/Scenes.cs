@@ -116,9 +116,11 @@ public static class Scenes
         return light;
     }
 
-    static DoorScript Door(string name, float x, float z)
+    /// <summary>A door that Action opens and closes, under the two parents that ChildClass reads.</summary>
+    static DoorScript Door(string name, float x, float z, bool alongX = true)
     {
-        var door = Make(name, null, x, 1, z);
+        var door = Make(name, Make(name + "s", Make("Doors").transform).transform, x, 1, z, 0, "Doors", Usable);
+        Box(door, alongX ? 1 : 0.1f, 2, alongX ? 0.1f : 1);
         return Add<DoorScript>(door, "animator", door.AddComponent<Animator>());
     }
 
@@ -172,7 +174,7 @@ public static class Scenes
     {
         var root = Engine.Prefab(Make("Pepito", null, 0, 0, 0, 0, "Player"));
         var animator = root.AddComponent<Animator>();
-        animator.AddState("Walk", "fSpeed", (0.4f, "SoundFoot"));
+        animator.AddState("Walk", "fSpeed", (0.4f, "SoundFoot"), (0.4f, "Step"));
         animator.AddState("HideCupboard", null, (0.5f, "Hided"));
         animator.AddState("ExitCupboard", null, (0.5f, "Close"));
         Add<CapsuleCollider>(root, "radius", 0.25f, "height", 1.2f, "center", new Vector3(0, 0.6f, 0));
@@ -185,18 +187,20 @@ public static class Scenes
         var fx = Make("MirrorFX", mirror.transform, 0.2f, 0.9f, 0.6f);
         fx.transform.localScale = new Vector3(0.3f, 0.3f, 0.3f);
         Add<ItemClass>(mirror, "ItemCategory", ItemClass.eItemCategory.Mirror, "goFX", fx);
+        var feet = new Transform[2];
         foreach (float side in new[] { -0.1f, 0.1f })
         {
             var foot = Make(side < 0 ? "FootL" : "FootR", root.transform, side, 0.05f, 0);
             Add<SphereCollider>(foot, "radius", 0.1f, "isTrigger", true);
             Add<FeetScript>(foot, "Parent", root, "FX_FootStep", Footprint(), "NoiseArea", NoisePrefab());
+            feet[side < 0 ? 0 : 1] = foot.transform;
         }
+        Add<Stride>(root, "raised", feet[1], "grounded", feet[0]);
         root.AddComponent<PlayerController>();
         return Add<ChildClass>(root, "MainCamera", camera.GetComponent<Camera>(), "Mirror", mirror.GetComponent<ItemClass>(), "RightHand", hand.transform,
-            "MatLanternOff", Mat("LanternOff"), "MatLanternOn", Mat("LanternOn"), "GongSound", Clip("Gong"), "SpriteSouris", Art("Mouse"),
-            "SpriteManette", Art("Pad"), "Sprite1", Art("Key1"), "Sprite2", Art("Key2"), "Sprite3", Art("Pad1"), "Sprite4", Art("Pad2"),
-            "AC_Foot", Clip("Foot"), "AC_FootCorridor1", Clip("FootCorridor1"), "AC_FootCorridor2", Clip("FootCorridor2"),
-            "AC_FootCorridor3", Clip("FootCorridor3"), "AC_AmuletPicked", Clip("AmuletPicked"));
+            "MatLanternOff", Mat("LanternOff"), "MatLanternOn", Mat("LanternOn"), "GongSound", Clip("Gong"), "Sprite1", Art("Key1"),
+            "Sprite2", Art("Key2"), "Sprite3", Art("Pad1"), "Sprite4", Art("Pad2"), "AC_Foot", Clip("Foot"), "AC_FootCorridor1", Clip("FootCorridor1"),
+            "AC_AmuletPicked", Clip("AmuletPicked"));
     }
 
     static MonsterClass MonsterPrefab()
@@ -207,7 +211,6 @@ public static class Scenes
         animator.AddState("Catch", null, (0.5f, "CatchPlayer"));
         animator.AddState("tScream", null, (0.3f, "PlayScream"));
         animator.AddState("WallJump", null, (0.6f, "CompleteOffMeshLink"));
-        animator.AddState("JumpToFloor", null);
         Add<Rigidbody>(root, "isKinematic", true);
         Add<CapsuleCollider>(root, "radius", 0.3f, "height", 2f, "center", new Vector3(0, 0.95f, 0));
         root.AddComponent<AudioSource>();
@@ -274,7 +277,6 @@ public static class Scenes
         var menu = Add<MenuManager>(Make("MenuManager"), "Victory", Label("Victory", hud.transform, "Victory"),
             "GameOver", Label("GameOver", hud.transform, "Game Over"), "BlackScreen", Picture("BlackScreen", hud.transform, Color.black),
             "ActionDisplay", action, "ActionDisplay2", escape);
-        menu.MainButtons = new GameObject[0];
         var sounds = Make("PlayerSoundManager");
         for (int i = 0; i < 3; i++) sounds.AddComponent<AudioSource>();
         Add<PlayerSoundManager_Script>(sounds, "FootSteps", Clip("FootSteps"), "Run", Clip("Run"), "Crawl", Clip("Crawl"),
@@ -362,10 +364,7 @@ public static class Scenes
         Make("LanternLight", lantern.transform, 1, 1.2f, 0).AddComponent<Light>();
         Add<ItemClass>(lantern, "ItemCategory", ItemClass.eItemCategory.Lantern, "NoiseArea", NoisePrefab(), "fNoisePower", 6f);
 
-        var hallDoor = Make("HallDoor", Make("HallDoors", Make("Doors").transform).transform, 0, 1, -1, 0, "Doors", Usable);
-        Box(hallDoor, 1, 2, 0.1f);
-        Add<DoorScript>(hallDoor, "animator", hallDoor.AddComponent<Animator>());
-        var hallAnimation = Add<AnimationManager>(hallDoor, "AnimToPlay", "Slam");
+        var hallAnimation = Door("HallDoor", 0, -1).gameObject.AddComponent<AnimationManager>();
 
         var room = Make("Room", null, 0, 1, 6.5f);
         Box(room, 6, 2, 7, true);
@@ -394,7 +393,7 @@ public static class Scenes
         var portal = Make("Portal", portalLink.transform, 2, 0, -10);
         Add<PortalScript>(portal, "emitter", Make("PortalFX", portal.transform, 2, 1, -10).AddComponent<ParticleSystem>());
         Add<OffMeshLink>(portalLink, "startTransform", Make("PortalStart", null, 2, 0, -8).transform, "endTransform", Make("PortalEnd", null, 2, 0, -13).transform);
-        var theVoid = Make("TheVoid", null, 0, 0, -30, 0, "TheVoid");
+        Make("TheVoid", null, 0, 0, -30, 0, "TheVoid");
         Floor("TheVoidFloor", "Untagged", "physMat_Sand", 0, -25, 6, 20);
         var ambush = Make("AmbushZone", null, 0, 1, -2);
         Box(ambush, 6, 2, 1, true);
@@ -422,7 +421,7 @@ public static class Scenes
         Add<LightClass>(Lamp("Flame", -2.5f, 2, 1).gameObject, "LightCategory", LightClass.eLightCategory.Flame, "fAmplitude", 0.2f, "fFrequency", 10f);
         Add<LightClass>(Lamp("Lightning", 0, 10, 0).gameObject, "LightCategory", LightClass.eLightCategory.LightningBolt, "fAmplitude", 2f, "fFrequency", 4f, "bSynchronized", true);
         Add<LightClass>(Lamp("LightningEcho", 5, 10, 0).gameObject, "LightCategory", LightClass.eLightCategory.LightningBolt, "fAmplitude", 2f, "fFrequency", 4f, "bSynchronized", true);
-        Add<ZoneManager>(Make("ZoneManager"), "zones", new List<Transform>(), "theVoid", theVoid.transform);
+        Add<ZoneManager>(Make("ZoneManager"), "zones", new List<Transform>());
         var zonePoints = new List<Transform> { Make("Point1", null, 6, 0, 2).transform, Make("Point2", null, 6, 0, -2).transform };
         foreach (var point in zonePoints) point.gameObject.AddComponent<InterestPoint>();
         Add<InterestZone>(Make("Zone", null, 6, 0, 0), "InterestPoints", zonePoints);
@@ -467,10 +466,23 @@ public static class Scenes
             trigger.AddComponent<TriggerZone_2>();
         }
         Add<TutoManager_Script>(tuto, "CC_Pepito", pepito, "AIC_Bibiche", bibiche.GetComponent<AI_Controller>(),
-            "DS_Door1", Door("TutoDoor1", 0, 1), "DS_Door2", Door("TutoDoor2", 2, 2.5f), "DS_Door3", Door("TutoDoor3", 5.4f, 7),
+            "DS_Door1", Door("TutoDoor1", 0, 1), "DS_Door2", Door("TutoDoor2", 1, 2.6f, false), "DS_Door3", Door("TutoDoor3", 5.4f, 7),
             "DialogTuto", new[] { Dialog(0), Dialog(1), Dialog(2), Dialog(3), Dialog(4), Dialog(5) },
             "T_Kimono1", Make("Kimono1", null, 7, 1, 4).transform, "T_Kimono2", Make("Kimono2", null, 7, 1, 5).transform,
             "T_NewPoseKimono1", Make("KimonoPose1", null, 6.5f, 1, 3).transform, "T_NewPoseKimono2", Make("KimonoPose2", null, 6.5f, 1, 4).transform,
             "amulette", Make("amulette", null, 5.4f, 1.1f, 11), "amulette2", amulet);
+    }
+}
+
+/// <summary>What the child's walk animation does to its feet: at each step it sets the raised foot down and lifts the other.</summary>
+public class Stride : MonoBehaviour
+{
+    public Transform raised, grounded;
+
+    void Step()
+    {
+        (raised, grounded) = (grounded, raised);
+        raised.localPosition = new Vector3(raised.localPosition.x, 0.25f, raised.localPosition.z);
+        grounded.localPosition = new Vector3(grounded.localPosition.x, 0.05f, grounded.localPosition.z);
     }
 }

@@ -87,6 +87,10 @@ public class ChildTests : HouseTest
     [Fact]
     public void Prompts_show_what_can_be_done_and_highlight_the_item_until_one_looks_away()
     {
+        Place(Child, -0.65f, 0, 83);
+        Run("wait 0.1");
+        Assert.False(Find("ActionDisplay").activeSelf);
+        Place(Child, 0, 0);
         Turn(1);
         Assert.Equal("Pick Up", Get<Text>("ActionDisplay").text);
         Assert.True(Find("ActionDisplay").activeSelf && Find("ActionKeyboard").activeSelf);
@@ -124,6 +128,10 @@ public class ChildTests : HouseTest
         Assert.Equal(Child.RightHand, amulet.transform.parent);
         Assert.Equal("Picked", amulet.tag);
         Assert.True(Printed("sound: AmuletPicked (Global1)"));
+        GameObject second = Engine.FindAll("Amulet(Clone)").Last();
+        Place(Child, second.transform.position.x, second.transform.position.z - 0.8f);
+        Run("wait 0.1\npress keyAction");
+        Assert.Equal("PickableAmulet", second.tag);
         Place(Child, -2, 0);
         Run("wait 0.1");
         Assert.Equal("Place", Get<Text>("ActionDisplay").text);
@@ -132,12 +140,14 @@ public class ChildTests : HouseTest
         Assert.Equal(1, ChildClass.iAmuletCount);
         Assert.True(Printed("sound: Gong (Global0) volume 0.50"));
         Assert.Null(Child.goAmulet);
+        int slot = 1;
         foreach (var next in Engine.FindAll("Amulet(Clone)").Skip(1))
         {
             Place(Child, next.transform.position.x, next.transform.position.z - 0.8f);
             Run("wait 0.1\npress keyAction");
             Place(Child, -2, 0);
             Run("wait 0.1\npress keyAction\nwait 0.1");
+            Assert.Equal(Find("Slot" + slot++).transform.position, next.transform.position);
         }
         Assert.Equal(7, Find("Altar").transform.childCount);
         Assert.True(Get<ParticleSystem>("AltarFX").isPlaying);
@@ -280,10 +290,11 @@ public class ChildTests : HouseTest
     [Fact]
     public void A_freeze_shakes_the_camera_and_frees_itself_after_one_then_two_seconds()
     {
+        Quaternion before = Child.MainCamera.transform.localRotation;
         Child.bIsFreeze = true;
         Run("wait 0.5");
         Assert.True(Find("EscapeDisplay").activeSelf && Find("EscapeKeyboard").activeSelf);
-        Assert.NotEqual(Quaternion.identity, Child.MainCamera.transform.localRotation);
+        Assert.True(Quaternion.Angle(before, Child.MainCamera.transform.localRotation) > 0.5f);
         Walk(0.3f);
         Assert.Equal(Vector3.zero, Child.transform.position);
         Run("wait 0.6");
@@ -339,12 +350,10 @@ public class ChildTests : HouseTest
         Place(Child, 0, 6);
         Walk(0.5f);
         Assert.True(Printed("dans le tatami"));
+        Assert.Contains(Engine.FindAll("Footprint(Clone)"), print => print.transform.position.z > 6.3f);
+        Assert.Equal(1.7f, Engine.FindAll("NoiseArea(Clone)").Last().GetComponent<SphereCollider>().radius, 1);
         Place(Child, 0, -6);
         Walk(0.5f);
         Assert.True(Printed("dans le sable"));
-        Place(Child, 2.5f, 0);
-        Run("hold keyCameraH 1\nwait 0.75\nrelease keyCameraH\nhold keyVertical 1\nwait 0.4");
-        Assert.NotNull(Find("Footprint(Clone)"));
-        Assert.Equal(1.7f, Engine.FindAll("NoiseArea(Clone)").Last().GetComponent<SphereCollider>().radius, 1);
     }
 }

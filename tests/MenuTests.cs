@@ -13,10 +13,10 @@ public class MenuTests : GameTest
         Run("wait 1.9");
         Assert.True(Get<Image>("Splash").enabled);
         Assert.False(GameManager.manager.Lauched);
-        Run("wait 1\nclick Play");
+        Run("wait 1");
         Assert.True(GameManager.manager.Lauched);
         Assert.InRange(Get<Image>("Splash").color.a, 0.4f, 0.6f);
-        Assert.True(Printed("nothing to click: Play"));
+        Assert.False(Get<GraphicRaycaster>("MainCanvas").enabled);
         Run("wait 1.2");
         Assert.True(Get<GraphicRaycaster>("MainCanvas").enabled);
     }

@@ -64,18 +64,17 @@ public class MonsterTests : HouseTest
     {
         Place(Child, 4, 0, 90);
         Place(Monster, 8, 0, -90);
+        Agent.enabled = false;
         Run("wait 0.5");
         Assert.True(Printed("ON FLIPPE SA RACE") && Printed("sound: Scream (Global1)"));
         Assert.True(Child.bIsFreeze);
-        Assert.True(Agent.isStopped);
-        Vector3 at = Monster.transform.position;
         Run("wait 1.8");
-        Assert.Equal(at, Monster.transform.position);
+        Assert.True(Agent.isStopped);
         Host.Log.Clear();
-        Place(Child, 4, 0, 90);
-        Place(Monster, 8, 0, -90);
-        Run("wait 10");
+        Run("wait 12.6");
         Assert.False(Printed("ON FLIPPE SA RACE"));
+        Run("wait 1");
+        Assert.True(Printed("ON FLIPPE SA RACE"));
     }
 
     [Fact]
@@ -99,8 +98,11 @@ public class MonsterTests : HouseTest
         Place(Monster, -1, 9, 180);
         Agent.isStopped = true;
         Run("wait 3");
-        Assert.False(Child.bCaught);
-        Assert.False(Printed("SOME FRIES MOTHERFUCKER !"));
+        Assert.False(Child.bCaught || Printed("SOME FRIES MOTHERFUCKER !"));
+        Place(Child, 0, 0);
+        Run("wait 0.1");
+        Assert.Equal("wander", State);
+        Assert.Equal(Marker.transform.position, Agent.destination);
     }
 
     [Fact]
@@ -135,12 +137,14 @@ public class MonsterTests : HouseTest
         Run("press keyAction\nwait 0.1");
         Place(Monster, 3, -0.35f, -90);
         Agent.isStopped = true;
-        Run("hold keyAim 1\nhold keyUse 1\nwait 0.4\nrelease keyUse\nrelease keyAim");
-        Assert.True(Monster.bIsBlind);
+        Run("hold keyAim 1\nhold keyUse 1");
+        Assert.True(Until(() => Monster.bIsBlind, 1));
         float x = Monster.transform.position.x;
         Run("wait 1");
         Assert.True(Monster.transform.position.x > x);
-        Run("wait 1.1");
+        Run("wait 0.8");
+        Assert.True(Monster.bIsBlind);
+        Run("wait 0.25");
         Assert.False(Monster.bIsBlind);
         Assert.Equal(0.15f, Find("Lantern").transform.position.y, 3);
     }

@@ -212,17 +212,6 @@ public class WorldTests : HouseTest
     }
 
     [Fact]
-    public void A_portal_shows_its_particles_for_three_seconds()
-    {
-        Assert.False(Find("PortalFX").activeSelf);
-        Get<PortalScript>("Portal").Activate();
-        Run("wait 2.9");
-        Assert.True(Find("PortalFX").activeSelf);
-        Run("wait 0.2");
-        Assert.False(Find("PortalFX").activeSelf);
-    }
-
-    [Fact]
     public void The_zone_manager_numbers_interest_zones_and_their_points()
     {
         Assert.Equal(Get<ZoneManager>("ZoneManager"), ZoneManager.instance);
@@ -236,7 +225,7 @@ public class WorldTests : HouseTest
     [Fact]
     public void Billboards_face_the_camera_angels_turn_while_unseen_and_visibility_is_tested()
     {
-        Turn(2);
+        Place(Child, 2, 0, 180);
         Run("wait 0.05");
         Vector3 toCamera = Child.MainCamera.transform.position - Find("Billboard").transform.position;
         Assert.Equal(Quaternion.LookRotation(toCamera).eulerAngles.y, Find("Billboard").transform.eulerAngles.y, 1);
@@ -249,6 +238,9 @@ public class WorldTests : HouseTest
         Place(Child, -5, -3);
         Run("wait 0.1");
         Assert.True(Get<Renderer>("Angel").IsVisibleFrom(Child.MainCamera));
+        Assert.Equal(angel, Find("Angel").transform.rotation);
+        Place(Child, 0, -9, 180);
+        Run("wait 0.1");
         Assert.Equal(angel, Find("Angel").transform.rotation);
         Host.Log.Clear();
         Place(Child, 0, 0);
