@@ -1,6 +1,7 @@
 // Plain stand-in for Unity's navigation: the walkable surface is the top face of each collider of a
 // static object, an agent walks in a straight line to the walkable point nearest its destination,
-// and an activated off-mesh link on its way holds it until it crosses.
+// sliding along the edges of the floors, and an activated off-mesh link on its way holds it until it
+// crosses.
 using System.Linq;
 
 namespace UnityEngine.AI
@@ -89,7 +90,8 @@ namespace UnityEngine.AI
             float step = speed * Time.deltaTime;
             if (to.magnitude < 1e-4f) return;
             velocity = to.normalized * speed;
-            transform.position = to.magnitude <= step ? destination_ : transform.position + to.normalized * step;
+            NavMesh.SamplePosition(to.magnitude <= step ? destination_ : transform.position + to.normalized * step, out NavMeshHit hit, float.MaxValue, NavMesh.AllAreas);
+            transform.position = hit.position;
             if (Mathf.Abs(to.x) + Mathf.Abs(to.z) > 1e-4f) transform.rotation = Quaternion.LookRotation(new Vector3(to.x, 0, to.z));
             TakeLink();
         }
