@@ -23,8 +23,9 @@ namespace UnityEngine.AI
             {
                 Bounds b = c.bounds;
                 var top = new Vector3(Mathf.Clamp(sourcePosition.x, b.min.x, b.max.x), b.max.y, Mathf.Clamp(sourcePosition.z, b.min.z, b.max.z));
-                if (Vector3.Distance(top, sourcePosition) > best) continue;
-                best = Vector3.Distance(top, sourcePosition);
+                float distance = Vector3.Distance(top, sourcePosition);
+                if (distance > best) continue;
+                best = distance;
                 hit.position = top;
                 found = true;
             }

@@ -103,14 +103,12 @@ namespace UnityEngine
             var own = GetComponentsInChildren<Collider>().Where(c => c.enabled && !c.isTrigger).ToList();
             if (!flying && (!useGravity || own.Count == 0)) return;
             var others = Physics.Solids().Where(c => !own.Contains(c)).Select(c => c.bounds).ToList();
-            if (flying)
-            {
-                transform.position += new Vector3(velocity.x, 0, velocity.z) * Time.deltaTime;
-                if (others.Any(b => own.Any(o => Physics.Overlap(o.bounds, b)))) flying = false;
-            }
+            if (flying) transform.position += new Vector3(velocity.x, 0, velocity.z) * Time.deltaTime;
+            var mine = own.Select(o => o.bounds).ToList();
+            if (flying && others.Any(b => mine.Any(m => Physics.Overlap(m, b)))) flying = false;
             if (useGravity) velocity += new Vector3(0, -9.81f, 0) * Time.deltaTime;
-            float bottom = own.Count == 0 ? transform.position.y : own.Min(o => o.bounds.min.y);
-            float ground = others.Where(b => b.max.y <= bottom + 0.1f && own.Any(o => Physics.OverlapAcross(o.bounds, b))).Select(b => b.max.y).DefaultIfEmpty(float.MinValue).Max();
+            float bottom = mine.Count == 0 ? transform.position.y : mine.Min(m => m.min.y);
+            float ground = others.Where(b => b.max.y <= bottom + 0.1f && mine.Any(m => Physics.OverlapAcross(m, b))).Select(b => b.max.y).DefaultIfEmpty(float.MinValue).Max();
             float fall = Mathf.Max(velocity.y * Time.deltaTime, Mathf.Min(0, ground - bottom));
             transform.position += new Vector3(0, fall, 0);
             if (bottom + fall > ground) return;
