@@ -305,8 +305,8 @@ public class AI_Controller : MonoBehaviour
                     else             // l'IA passe par un offMeshLink
                     {
                         // Links are checked in order: Doors tag, WallJump tag, then a PortalScript
-                        // on the link's first child. The last check needs the link to have at
-                        // least one child.
+                        // on the link's first child, activated once while its completion is
+                        // pending. The last check needs the link to have at least one child.
                         OffMeshLink k = agent.currentOffMeshLinkData.offMeshLink;
 
                         if (k.gameObject.CompareTag("Doors"))
@@ -336,7 +336,7 @@ public class AI_Controller : MonoBehaviour
                             monster.rb.useGravity = false;
                             monster.animator.Play("WallJump");
                         }
-                        else if (k.transform.GetChild(0).GetComponent<PortalScript>())
+                        else if (k.transform.GetChild(0).GetComponent<PortalScript>() && !IsInvoking("CompleteOffMeshLink"))
                         {
                             k.transform.GetChild(0).GetComponent<PortalScript>().Activate();
                             agent.isStopped = true;
@@ -617,9 +617,12 @@ public class AI_Controller : MonoBehaviour
 
     void SetState(SFM_STATE newState, Transform newTarget = null)
     {
-        // The clip is cleared even when the state is unchanged, so the next state method assigns
-        // its own clip.
-        AS.clip = null;
+        // The clip is cleared on a state change only, so the next state method assigns its own
+        // clip and a clip that plays in an unchanged state goes on.
+        if (stateSFM != newState)
+        {
+            AS.clip = null;
+        }
 
         // Omitting newTarget keeps the current target; it is never cleared here.
         if (newTarget != null)      // contient référence d'objet
@@ -710,8 +713,8 @@ public class AI_Controller : MonoBehaviour
                 // remettre objectif à la position de l'object joueur       
                 target = player.gameObject;
 
-                // Re-entered on every frame the player is seen, which clears the clip each time,
-                // so Pursuit reassigns Sounds[2].
+                // Re-entered on every frame the player is seen; the clip is cleared only when the
+                // state changes, so Pursuit assigns Sounds[2] once and lets it play.
                 SetState(SFM_STATE.pursuit);           // depart de l'etat pursuit ,pour prendre le joueur pour objectif
 
                 isHunting = true;      // Activer l'état de Chasse

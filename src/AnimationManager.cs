@@ -13,7 +13,7 @@ public class AnimationManager : MonoBehaviour
 
     private void Awake()
     {
-        Door = Door ?? GetComponent<DoorScript>();
+        Door = Door != null ? Door : GetComponent<DoorScript>();
     }
 
     public void Activate()

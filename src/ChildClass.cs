@@ -625,6 +625,10 @@ public class ChildClass : MonoBehaviour
             {
                 goItem.GetComponent<CapsuleCollider>().enabled = true;
             }
+            else if (goItem.GetComponent<MeshCollider>())
+            {
+                goItem.GetComponent<MeshCollider>().enabled = true;
+            }
             goItem.transform.parent = null;
             goItem.isKinematic = false;
             goItem = null;
@@ -674,6 +678,10 @@ public class ChildClass : MonoBehaviour
     
     private void SwitchLanternLight(bool SwitchLanternLight = true)
     {
+        if (ChildInstance.goItem == null)
+        {
+            return;
+        }
         ChildInstance.goItem.GetComponentInChildren<Light>().enabled = SwitchLanternLight;
         foreach (MeshRenderer MR in ChildInstance.goItem.gameObject.GetComponentsInChildren<MeshRenderer>())
         {

@@ -160,6 +160,7 @@ public class DialogsManager_Script : MonoBehaviour {
 			CurrentDialog = Dialogs.Dequeue();
 			MainUpdate = InitDialog;
 		} else {
+			CurrentDialog = new Dialog();
 			MainUpdate = WaitForEvent;
 			DialogState = EDialogState.Unactive;
 		}

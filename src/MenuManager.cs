@@ -189,7 +189,7 @@ public class MenuManager : MonoBehaviour
         {
             Color ColorA = Color.clear;
             Color ColorB = new Color(0, 0, 0, 1.0f);
-            if (bFadeToColor = false)
+            if (bFadeToColor)
             {
                 ColorA = ColorB;
                 ColorB = Color.clear;

@@ -140,6 +140,7 @@ public class RoomManager_Script : MonoBehaviour
     {
         foreach (DoorScript_2 door in Doors)
             door.Locked = false;
+        LockedDoors = 0;
     }
 
     public DoorScript_2 ClosestDoorFrom(Vector3 Position)
@@ -185,6 +186,9 @@ public class RoomManager_Script : MonoBehaviour
 
     public HidingSpot_Script GetRandomHidingSpot()
     {
+        if (HidingSpots.Length <= 0)
+            return null;
+
         return HidingSpots[Random.Range(0, HidingSpots.Length)];
     }
 }

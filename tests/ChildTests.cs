@@ -255,6 +255,17 @@ public class ChildTests : HouseTest
     }
 
     [Fact]
+    public void A_dropped_item_held_by_its_mesh_collider_is_solid_again()
+    {
+        Object.Destroy(Get<BoxCollider>("Lantern"));
+        Find("Lantern").AddComponent<MeshCollider>();
+        TakeLantern();
+        Assert.False(Get<MeshCollider>("Lantern").enabled);
+        Child.Drop();
+        Assert.True(Get<MeshCollider>("Lantern").enabled);
+    }
+
+    [Fact]
     public void Aiming_raises_the_mirror_using_spends_its_charge_and_shrinks_its_light()
     {
         Assert.False(Find("Mirror").activeSelf);

@@ -47,7 +47,9 @@ public class MonsterTests : HouseTest
         Assert.Equal(Child.transform.position, Agent.destination);
         Assert.Equal(1.2f, Agent.speed);
         Assert.True(Quaternion.Angle(Quaternion.identity, Monster.GetComponent<MonsterClass>().tHead.localRotation) > 1);
-        Assert.True(Printed("sound: Pursuit (Bibiche(Clone))") || Monster.GetComponent<AudioSource>().clip.name == "Pursuit");
+        Assert.True(Until(() => Printed("sound: Pursuit (Bibiche(Clone))"), 5));
+        Run("wait 0.1");
+        Assert.True(Monster.GetComponent<AudioSource>().isPlaying);
         Place(Child, -2.5f, -5.5f);
         Run("wait 0.1");
         GameObject lastSeen = (GameObject)Field(Monster, "target");
@@ -215,13 +217,15 @@ public class MonsterTests : HouseTest
     public void On_its_way_it_goes_through_portals()
     {
         Place(Monster, 2, -6.5f, 180);
-        WanderTo(2, -15);
+        WanderTo(2, -13.3f);
         Assert.True(Until(() => Find("PortalFX").activeSelf, 3));
         Run("wait 1.4");
         Assert.True(Monster.transform.position.z > -9);
         Run("wait 0.2");
         Assert.True(Monster.transform.position.z < -12.5f);
+        Vector3 through = Monster.transform.position;
         Run("wait 1.5");
+        Assert.Equal(through, Monster.transform.position);
         Assert.False(Find("PortalFX").activeSelf);
     }
 

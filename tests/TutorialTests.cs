@@ -113,6 +113,10 @@ public class DialogTests : GameTest
         Run("press Return\nwait 0.05\npress Return\nwait 0.1");
         Assert.Equal(2, ends);
         Assert.False(Panel.activeSelf);
+        Assert.True(Say("Fourth", Mode.Cut));
+        Run("wait 0.1");
+        Assert.Equal(2, ends);
+        Assert.Equal("F", Shown);
     }
 
     [Fact]

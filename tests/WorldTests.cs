@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -58,6 +59,8 @@ public class WorldTests : HouseTest
         Assert.False(Room.LockClosestDoorFrom(new Vector3(4, 0, 6)));
         Door2.Open();
         Assert.True(Door2.Closed);
+        Room.UnlockAllDoors();
+        Assert.True(Room.LockRandomDoor());
     }
 
     [Fact]
@@ -67,6 +70,9 @@ public class WorldTests : HouseTest
         Assert.Equal(cupboard, Room.ClosestHidingSpotFrom(new Vector3(-3, 0, 6)));
         Assert.Equal(Get<HidingSpot_Script>("Cupboard2"), Room.ClosestHidingSpotFrom(new Vector3(3, 0, 6)));
         Assert.Contains(Room.GetRandomHidingSpot(), new[] { cupboard, Get<HidingSpot_Script>("Cupboard2") });
+        var bare = new GameObject("BareRoom").AddComponent<RoomManager_Script>();
+        typeof(RoomManager_Script).GetField("HidingSpots", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(bare, new HidingSpot_Script[0]);
+        Assert.Null(bare.GetRandomHidingSpot());
         Assert.False(cupboard.Search());
         Place(Child, -2, 6.5f);
         Run("wait 0.1\npress keyAction");

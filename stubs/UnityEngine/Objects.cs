@@ -132,6 +132,7 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public void Invoke(string methodName, float time) => Engine.invokes.Add((this, methodName, Time.time + time));
+        public bool IsInvoking(string methodName) => Engine.invokes.Exists(i => i.mb == this && i.method == methodName);
         public static void print(object message) => Debug.Log(message);
     }
 
