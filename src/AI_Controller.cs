@@ -617,13 +617,6 @@ public class AI_Controller : MonoBehaviour
 
     void SetState(SFM_STATE newState, Transform newTarget = null)
     {
-        // The clip is cleared on a state change only, so the next state method assigns its own
-        // clip and a clip that plays in an unchanged state goes on.
-        if (stateSFM != newState)
-        {
-            AS.clip = null;
-        }
-
         // Omitting newTarget keeps the current target; it is never cleared here.
         if (newTarget != null)      // contient référence d'objet
         {
@@ -633,7 +626,9 @@ public class AI_Controller : MonoBehaviour
         if (stateSFM != newState)       // attibue a nouvelle variable
         {
             stateSFM = newState;
-
+            // The clip is cleared on a state change only, so the next state method assigns its
+            // own clip and a clip that plays in an unchanged state goes on.
+            AS.clip = null;
         }
     }
 
