@@ -180,9 +180,7 @@ public class AI_Controller : MonoBehaviour
             player.MainCamera.transform.LookAt(monster.tHead);
             player.MainCamera.fieldOfView -= Time.deltaTime * 15f;
 
-            Image Black = MenuManager.manager.BlackScreen;
-
-            Black.color += new Color(0, 0, 0, Time.deltaTime * .5f);
+            MenuManager.manager.BlackScreen.color += new Color(0, 0, 0, Time.deltaTime * .5f);
 
             // The flag is never cleared, so the scream plays once per scene load.
             if (!b_ScreamOneTime)

@@ -649,9 +649,8 @@ public class ChildClass : MonoBehaviour
         {
             return;
         }
-        Transform target = CurrentHiddenPos;
-        transform.position = target.position;
-        transform.rotation = target.rotation;
+        transform.position = CurrentHiddenPos.position;
+        transform.rotation = CurrentHiddenPos.rotation;
         CurrentDoor.SetBool("Open", false);
     }
 

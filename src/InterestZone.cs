@@ -14,8 +14,7 @@ public class InterestZone : MonoBehaviour
 
         foreach (Transform Point in InterestPoints)
         {
-            InterestPoint Temp = Point.GetComponent<InterestPoint>();
-            Temp.ID = PointID++;
+            Point.GetComponent<InterestPoint>().ID = PointID++;
         }
     }
 }

@@ -7,7 +7,7 @@ public class TriggerZone_2 : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        Tuto = transform.parent.GetComponent<TutoManager_Script>() as TutoManager_Script;
+        Tuto = transform.parent.GetComponent<TutoManager_Script>();
     }
 
     private void OnTriggerEnter(Collider _coll)

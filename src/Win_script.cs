@@ -69,7 +69,7 @@ public class Win_Script : MonoBehaviour {
         PlayerCntrllr.LockControl = true;
         PlayerCntrllr.Stop();
 
-        EmitterAltar.Play(); ;
+        EmitterAltar.Play();
 
 
         OriginalCamOrientation = Camera.main.transform.rotation;
@@ -91,8 +91,7 @@ public class Win_Script : MonoBehaviour {
             MainUpdate = new System.Action(FlashMiror);
             Timer = 0;
 
-            GameObject go = Instantiate(Ennemy);
-            GapGirlAnmtr = go.GetComponent<Animator>();
+            GapGirlAnmtr = Instantiate(Ennemy).GetComponent<Animator>();
 
             TargetCam = GameObject.FindGameObjectWithTag("CamTarget").transform;
 
