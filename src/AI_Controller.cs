@@ -305,38 +305,38 @@ public class AI_Controller : MonoBehaviour
                         // Links are checked in order: Doors tag, WallJump tag, then a PortalScript
                         // on the link's first child, activated once while its completion is
                         // pending. The last check needs the link to have at least one child.
-                        OffMeshLink k = agent.currentOffMeshLinkData.offMeshLink;
+                        OffMeshLink link = agent.currentOffMeshLinkData.offMeshLink;
 
-                        if (k.gameObject.CompareTag("Doors"))
+                        if (link.gameObject.CompareTag("Doors"))
                         {
                             // The door script sits two parents above the link, and its Animator
                             // sits on the link itself. OpenDoor pauses the agent for 0.5 s.
-                            OpenDoor(k.transform.parent.parent.GetComponent<DoorScript_2>(), k.GetComponent<Animator>());
+                            OpenDoor(link.transform.parent.parent.GetComponent<DoorScript_2>(), link.GetComponent<Animator>());
                         }
-                        else if (k.gameObject.CompareTag("WallJump"))
+                        else if (link.gameObject.CompareTag("WallJump"))
                         {
                             agent.isStopped = true;
 
                             // sauter à la position de départ si la distance entre la position actuelle au repere ghost déplacement le plus proche du start transform de la jump Zone est - loin que le end transform
-                            if (Vector3.Distance(transform.position, k.startTransform.position)
-                                < Vector3.Distance(transform.position, k.endTransform.position))
+                            if (Vector3.Distance(transform.position, link.startTransform.position)
+                                < Vector3.Distance(transform.position, link.endTransform.position))
                             {
-                                transform.position = k.startTransform.position;
-                                transform.rotation = k.startTransform.rotation;
+                                transform.position = link.startTransform.position;
+                                transform.rotation = link.startTransform.rotation;
                             }
                             else          // sinon l'IA saute à la position de fin
                             {
-                                transform.position = k.endTransform.position;
-                                transform.rotation = k.endTransform.rotation;
+                                transform.position = link.endTransform.position;
+                                transform.rotation = link.endTransform.rotation;
                             }
                             // monstre saute d'un espace à un autre
                             monster.capsule.isTrigger = true;
                             monster.rb.useGravity = false;
                             monster.animator.Play("WallJump");
                         }
-                        else if (k.transform.GetChild(0).GetComponent<PortalScript>() && !IsInvoking("CompleteOffMeshLink"))
+                        else if (link.transform.GetChild(0).GetComponent<PortalScript>() && !IsInvoking("CompleteOffMeshLink"))
                         {
-                            k.transform.GetChild(0).GetComponent<PortalScript>().Activate();
+                            link.transform.GetChild(0).GetComponent<PortalScript>().Activate();
                             agent.isStopped = true;
                             // CompleteOffMeshLink restores the collider and gravity, restarts the
                             // agent and finishes the link 1.5 s after the portal activates.
@@ -639,7 +639,7 @@ public class AI_Controller : MonoBehaviour
 
         //Player
 
-        float iCurrentRand = 0f;  //varaible "iCurentRand" est egal à 0
+        float currentDistance = 0f;  //varaible "currentDistance" est egal à 0
 
         Vector3 v3Aim = Vector3.zero;    //vector3 direction visee
 
@@ -648,7 +648,7 @@ public class AI_Controller : MonoBehaviour
         Vector3 vMonsPos = fov.transform.position;
 
         // Measured from the fov transform to the player's camera, not to the player's root.
-        iCurrentRand = Vector3.Distance(vPlayerPos, vMonsPos);      //distance entre l'IA et le joueur
+        currentDistance = Vector3.Distance(vPlayerPos, vMonsPos);      //distance entre l'IA et le joueur
 
         //vector3 joueurpose - vetson monstre donne vector direction
 
@@ -656,8 +656,8 @@ public class AI_Controller : MonoBehaviour
 
         v3Aim = v3direction.normalized;     //direction du monstre au joueur normaliser
 
-        //ray prend origine joueur, distance de la direction visee normaliser et la multiplier à iCurrentRand
-        Ray ray = new Ray(vMonsPos, v3Aim * iCurrentRand);       //monstre lance un rayon de direction
+        //ray prend origine joueur, distance de la direction visee normaliser et la multiplier à currentDistance
+        Ray ray = new Ray(vMonsPos, v3Aim * currentDistance);       //monstre lance un rayon de direction
         Color lineColor = Color.red;
 
         //creation layerMask, masque de calque, il prend layerinbeetweengirl "call monde" en nameLayer du unityEngine
@@ -669,7 +669,7 @@ public class AI_Controller : MonoBehaviour
         bool playerDetection = false;   // joueur n'a pas le calque
 
         // The player counts as visible only if the first collider along the line is tagged Player.
-        if (Physics.Raycast(ray, out hit, iCurrentRand, layerMask))         //si le rayonement de la direction touche l'objet le plus proche
+        if (Physics.Raycast(ray, out hit, currentDistance, layerMask))         //si le rayonement de la direction touche l'objet le plus proche
         {
             if (hit.collider.tag == "Player")              // si l'objet frapper par la direction a comme tag joueur
             {
@@ -686,9 +686,9 @@ public class AI_Controller : MonoBehaviour
 
             // Requires both an angle under 90° and a distance under 20 m. A player 15 m away at
             // 60° off forward is seen; one at 100° or 25 m is not.
-            if (angle < viewAngle / 2 && iCurrentRand < viewDistance)        // si l'angle entre le monstre et sa direction vise est plus petit que viewangle 90 et que currentrand soit plus petit que viewdistance 20
+            if (angle < viewAngle / 2 && currentDistance < viewDistance)        // si l'angle entre le monstre et sa direction vise est plus petit que viewangle 90 et que currentDistance soit plus petit que viewdistance 20
             {
-                //pour debut angle sufisant, iCurrentRand < viewDistance
+                //pour debut angle sufisant, currentDistance < viewDistance
 
                 #region suite angle
                 //pour suite angle sufisant
@@ -750,7 +750,7 @@ public class AI_Controller : MonoBehaviour
                 #region gizmos Direction
 
                 lineColor = Color.green;
-                Debug.DrawRay(vMonsPos, v3Aim * iCurrentRand, lineColor);
+                Debug.DrawRay(vMonsPos, v3Aim * currentDistance, lineColor);
                 #endregion gizmos Direction
                 #region Search
 
@@ -896,13 +896,13 @@ public class AI_Controller : MonoBehaviour
 
     #region ScriptAnimation
 
-    void OpenDoor(DoorScript_2 door, Animator Door)
+    void OpenDoor(DoorScript_2 door, Animator doorAnimator)
     {
         agent.isStopped = true;         // desactive la navMeshAgent, on va prendre le controle de lIA
         // The restart goes through stopTime in Update, which also warps the agent to its current
         // position.
         stopTime = 0.5f;                        //animaion dure un maximum de 0.5 secondes
-        door.Open(Door);                //ouvrir animator utilisant script animationManager
+        door.Open(doorAnimator);                //ouvrir animator utilisant script animationManager
     }
 
     #endregion ScriptAnimation

@@ -257,7 +257,7 @@ public class ChildClass : MonoBehaviour
                         }
                     }
                 }
-                RaycastHit hitsss;
+                RaycastHit hit;
                 if (this.Altar != null)
                 {
                         goTarget = null;
@@ -272,9 +272,9 @@ public class ChildClass : MonoBehaviour
                         }
                 }
 
-                else if (Physics.Raycast(MainCamera.transform.position, MainCamera.transform.forward, out hitsss, 1.2f, (1 << 12)))
+                else if (Physics.Raycast(MainCamera.transform.position, MainCamera.transform.forward, out hit, 1.2f, (1 << 12)))
                 {
-                    goTarget = hitsss.transform.gameObject;
+                    goTarget = hit.transform.gameObject;
                     MenuManager.manager.ActionDisplay.gameObject.SetActive(true);
                     if (goTarget.GetComponent<ItemClass>() != null)
                     {
@@ -357,13 +357,13 @@ public class ChildClass : MonoBehaviour
                     TransMenu.GetChild(0).gameObject.SetActive(false);
                     TransMenu.GetChild(1).gameObject.SetActive(true);
 
-                    if (CaughtBySukima <= Time.time)
+                    if (NextFrameTime <= Time.time)
                     {
 
 
                         TransMenu.GetChild(1).gameObject.GetComponent<Image>().sprite = Frame ? Sprite3 : Sprite4;
                         Frame = !Frame;
-                        CaughtBySukima = Time.time + 0.15f;
+                        NextFrameTime = Time.time + 0.15f;
 
                     }
 
@@ -374,11 +374,11 @@ public class ChildClass : MonoBehaviour
                     TransMenu.GetChild(0).gameObject.SetActive(true);
                     TransMenu.GetChild(1).gameObject.SetActive(false);
 
-                    if (CaughtBySukima <= Time.time)
+                    if (NextFrameTime <= Time.time)
                     {
                         TransMenu.GetChild(0).gameObject.GetComponent<Image>().sprite = Frame ? Sprite1 : Sprite2;
                         Frame = !Frame;
-                        CaughtBySukima = Time.time + 0.15f;
+                        NextFrameTime = Time.time + 0.15f;
                     }
                 }
             }
@@ -395,7 +395,7 @@ public class ChildClass : MonoBehaviour
 
     [SerializeField] private Sprite Sprite4;
 
-    private float CaughtBySukima;
+    private float NextFrameTime;
 
 
 
@@ -675,16 +675,16 @@ public class ChildClass : MonoBehaviour
         SwitchLanternLight();
     }
     
-    private void SwitchLanternLight(bool SwitchLanternLight = true)
+    private void SwitchLanternLight(bool bLightOn = true)
     {
         if (ChildInstance.goItem == null)
         {
             return;
         }
-        ChildInstance.goItem.GetComponentInChildren<Light>().enabled = SwitchLanternLight;
+        ChildInstance.goItem.GetComponentInChildren<Light>().enabled = bLightOn;
         foreach (MeshRenderer MR in ChildInstance.goItem.gameObject.GetComponentsInChildren<MeshRenderer>())
         {
-            MR.material = (SwitchLanternLight) ? MatLanternOn : MatLanternOff;
+            MR.material = (bLightOn) ? MatLanternOn : MatLanternOff;
         }
     }
 }

@@ -21,9 +21,9 @@ public class DoorScript_2 : MonoBehaviour {
 	}
 
     public void Activate(Animator Door) {
-		bool WantedState = Door.GetBool("IsOpen");
-		Door.SetBool("IsOpen", !WantedState);
-		Door.GetComponent<AudioSource>().PlayOneShot(!WantedState ? OpeningSound : CloseSound);
+		bool WasOpen = Door.GetBool("IsOpen");
+		Door.SetBool("IsOpen", !WasOpen);
+		Door.GetComponent<AudioSource>().PlayOneShot(!WasOpen ? OpeningSound : CloseSound);
 	}
 
 	public void Close(Animator Door = null) {

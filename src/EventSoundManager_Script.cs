@@ -2,9 +2,9 @@ using UnityEngine;
 
 public class EventSoundManager_Script : MonoBehaviour {
 	private enum EmitterType { None = -1, Spatial, Global, Size }
-	GameObject this[EmitterType Index1, int Index2] {
+	GameObject this[EmitterType Type, int Index] {
 		get {
-			return Emitters[(int)Index1][Index2];
+			return Emitters[(int)Type][Index];
 		}
 	}
 

@@ -16,9 +16,9 @@ public class FeetScript : MonoBehaviour
 
     private void OnTriggerEnter(Collider coll)
     {
-        PhysicMaterial a = coll.material;
+        PhysicMaterial material = coll.material;
 
-        if(a.name.Contains("physMat_Tatami") || a.name.Contains("physMat_Wood"))
+        if(material.name.Contains("physMat_Tatami") || material.name.Contains("physMat_Wood"))
         {
             if (FX_FootStep != null)
             {

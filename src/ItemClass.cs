@@ -95,14 +95,14 @@ public class ItemClass : MonoBehaviour
         }
         else if (NoiseArea != null)
         {
-            PhysicMaterial a = coll.collider.material;
+            PhysicMaterial material = coll.collider.material;
             float power = fNoisePower;
 
-            if (a.name.Contains("physMat_Tatami"))
+            if (material.name.Contains("physMat_Tatami"))
             {
                 power *= 0.5f;
             }
-            else if (a.name.Contains("physMat_Wood"))
+            else if (material.name.Contains("physMat_Wood"))
             {
                 power *= 1.0f;
             }

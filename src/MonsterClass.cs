@@ -74,14 +74,14 @@ public class MonsterClass : MonoBehaviour {
 
                 //Caméra
                 MainCamera.transform.Rotate(Vector3.right * controller.fCameraV * fMouseSensitivity);
-                Quaternion v3 = MainCamera.transform.localRotation;
-                v3.x = Mathf.Clamp(v3.x, fCameraAngleXMin, fCameraAngleXMax);
-                MainCamera.transform.localRotation = v3;
+                Quaternion rotation = MainCamera.transform.localRotation;
+                rotation.x = Mathf.Clamp(rotation.x, fCameraAngleXMin, fCameraAngleXMax);
+                MainCamera.transform.localRotation = rotation;
 
                 tHead.Rotate(Vector3.forward * -controller.fCameraV * fMouseSensitivity);
-                v3 = tHead.localRotation;
-                v3.z = Mathf.Clamp(v3.z, fCameraAngleXMin, fCameraAngleXMax);
-                tHead.localRotation = v3;
+                rotation = tHead.localRotation;
+                rotation.z = Mathf.Clamp(rotation.z, fCameraAngleXMin, fCameraAngleXMax);
+                tHead.localRotation = rotation;
 
                 //Movement
                 rb.MovePosition(transform.position + (((transform.forward * Mathf.Clamp(controller.fVertical, -0.8f, 1.0f)) 
