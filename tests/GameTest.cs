@@ -18,6 +18,9 @@ public abstract class GameTest
     protected static object Field(object target, string name) =>
         target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
 
+    protected static void SetField(object target, string name, object value) =>
+        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+
     /// <summary>Lets time pass until the condition holds, at most the given seconds.</summary>
     protected static bool Until(System.Func<bool> condition, float seconds)
     {

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -71,7 +70,7 @@ public class WorldTests : HouseTest
         Assert.Equal(Get<HidingSpot_Script>("Cupboard2"), Room.ClosestHidingSpotFrom(new Vector3(3, 0, 6)));
         Assert.Contains(Room.GetRandomHidingSpot(), new[] { cupboard, Get<HidingSpot_Script>("Cupboard2") });
         var bare = new GameObject("BareRoom").AddComponent<RoomManager_Script>();
-        typeof(RoomManager_Script).GetField("HidingSpots", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(bare, new HidingSpot_Script[0]);
+        SetField(bare, "HidingSpots", new HidingSpot_Script[0]);
         Assert.Null(bare.GetRandomHidingSpot());
         Assert.False(cupboard.Search());
         Place(Child, -2, 6.5f);
@@ -165,8 +164,7 @@ public class WorldTests : HouseTest
     [Fact]
     public void An_event_fires_only_with_its_probability()
     {
-        typeof(EventScript).GetField("Prob", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-            .SetValue(Get<EventScript>("EventWhisper"), 0);
+        SetField(Get<EventScript>("EventWhisper"), "Prob", 0);
         Place(Child, 4, 0);
         Run("wait 1");
         Assert.False(Printed("sound: Whisper (Spatial0)"));
